@@ -10,6 +10,7 @@ using System.IO;
 using System.IO.IsolatedStorage;
 using System.Xml;
 using EvroRo;
+using LicenseType = EvroRo.WelmeNiaLicenseProvider.LicType;
 
 namespace SQLDataScripter
 {
@@ -596,7 +597,6 @@ namespace SQLDataScripter
 
 				if( rForm.ShowDialog() == DialogResult.OK )
 				{
-					Application.Exit();
 					Main();
 				}
 				else
