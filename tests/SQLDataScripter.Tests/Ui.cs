@@ -1,6 +1,5 @@
 using System;
 using System.Data.SqlClient;
-using System.IO.IsolatedStorage;
 using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
@@ -53,10 +52,13 @@ static class Ui
 		using (RegistryKey rk = Licence()) { rk.SetValue("Customer", customer); rk.SetValue("lk", "WelmeNia"); }
 	}
 
+	// Has the program write its default options to its own isolated storage.
 	public static void ClearOptions()
 	{
-		using (IsolatedStorageFile store = IsolatedStorageFile.GetUserStoreForDomain())
-			if (store.GetFileNames("options.xml").Length > 0) store.DeleteFile("options.xml");
+		SqlDataScripter form = Start();
+		FieldInfo opts = typeof(SqlDataScripter).GetField("_opts", All);
+		opts.SetValue(form, Activator.CreateInstance(opts.FieldType, "Test Customer"));
+		form.Close();
 	}
 
 	public static SqlDataScripter Start()
