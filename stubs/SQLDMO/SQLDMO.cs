@@ -110,6 +110,11 @@ namespace SQLDMO
 			get { return _items.Count; }
 		}
 
+		public object ItemByID(int id)
+		{
+			return _items[id - 1];
+		}
+
 		internal void Add(object item)
 		{
 			_items.Add(item);
@@ -123,11 +128,6 @@ namespace SQLDMO
 
 	public class Databases : Collection
 	{
-		public object ItemByID(int id)
-		{
-			return _items[id - 1];
-		}
-
 		internal Database Find(string name)
 		{
 			foreach (Database db in _items)
@@ -139,10 +139,6 @@ namespace SQLDMO
 
 	public class Tables : Collection
 	{
-		public object ItemByID(int id)
-		{
-			return _items[id - 1];
-		}
 	}
 
 	public class Columns : Collection
@@ -153,19 +149,10 @@ namespace SQLDMO
 		}
 	}
 
-	public class Database
+	public class Item
 	{
-		internal SQLServer Server;
-		private string _name;
-		private int _id;
-		private Tables _tables = new Tables();
-
-		internal Database(SQLServer server, string name, int id)
-		{
-			Server = server;
-			_name = name;
-			_id = id;
-		}
+		protected string _name;
+		protected int _id;
 
 		public string Name
 		{
@@ -175,6 +162,19 @@ namespace SQLDMO
 		public int ID
 		{
 			get { return _id; }
+		}
+	}
+
+	public class Database : Item
+	{
+		internal SQLServer Server;
+		private Tables _tables = new Tables();
+
+		internal Database(SQLServer server, string name, int id)
+		{
+			Server = server;
+			_name = name;
+			_id = id;
 		}
 
 		public Tables Tables
@@ -188,11 +188,9 @@ namespace SQLDMO
 		}
 	}
 
-	public class Table
+	public class Table : Item
 	{
 		internal Database Database;
-		private string _name;
-		private int _id;
 		private Columns _columns = new Columns();
 
 		internal Table(Database database, string name, int id)
@@ -200,16 +198,6 @@ namespace SQLDMO
 			Database = database;
 			_name = name;
 			_id = id;
-		}
-
-		public string Name
-		{
-			get { return _name; }
-		}
-
-		public int ID
-		{
-			get { return _id; }
 		}
 
 		public string Owner
