@@ -170,6 +170,9 @@ public class ScriptTests
 			Assert.False(Ui.Get<MenuItem>(form, "menuItem8").Enabled);
 			Assert.True(Ui.Get<ToolBar>(form, "toolBar1").Buttons[0].Enabled);
 			Assert.False(Ui.Get<ToolBar>(form, "toolBar1").Buttons[5].Enabled);
+			Ui.When(d => Ui.Login(d));
+			Ui.Menu(form, "menuItem2");
+			Assert.NotEmpty(Tree(form).Nodes);
 			form.Close();
 		});
 	}
