@@ -154,6 +154,12 @@ namespace SQLDMO
 		protected string _name;
 		protected int _id;
 
+		protected Item(string name, int id)
+		{
+			_name = name;
+			_id = id;
+		}
+
 		public string Name
 		{
 			get { return _name; }
@@ -170,11 +176,9 @@ namespace SQLDMO
 		internal SQLServer Server;
 		private Tables _tables = new Tables();
 
-		internal Database(SQLServer server, string name, int id)
+		internal Database(SQLServer server, string name, int id) : base(name, id)
 		{
 			Server = server;
-			_name = name;
-			_id = id;
 		}
 
 		public Tables Tables
@@ -193,11 +197,9 @@ namespace SQLDMO
 		internal Database Database;
 		private Columns _columns = new Columns();
 
-		internal Table(Database database, string name, int id)
+		internal Table(Database database, string name, int id) : base(name, id)
 		{
 			Database = database;
-			_name = name;
-			_id = id;
 		}
 
 		public string Owner

@@ -195,6 +195,7 @@ class Session
 		w.Write((byte)0x81);
 		w.Write((ushort)r.FieldCount);
 		char[] kinds = new char[r.FieldCount];
+		int[] scales = new int[r.FieldCount];
 		for (int i = 0; i < r.FieldCount; i++)
 		{
 			Type t = r.GetFieldType(i);
@@ -210,7 +211,8 @@ class Session
 			{
 				kinds[i] = 'd';
 				System.Data.Common.DbColumn column = r.GetColumnSchema()[i];
-				w.Write(new byte[] { 0x6A, 17, (byte)Math.Min(38, column.NumericPrecision ?? 38), (byte)(column.NumericScale ?? 0) });
+				scales[i] = column.NumericScale ?? 0;
+				w.Write(new byte[] { 0x6A, 17, (byte)Math.Min(38, column.NumericPrecision ?? 38), (byte)scales[i] });
 			}
 			else { kinds[i] = 's'; w.Write(new byte[] { 0xE7, 0xFF, 0xFF, 0x09, 0x04, 0xD0, 0x00, 0x34 }); }
 			BVarChar(r.GetName(i));
@@ -239,7 +241,7 @@ class Session
 						break;
 					case 'd':
 						decimal scaled = (decimal)v;
-						for (int s = 0; s < (r.GetColumnSchema()[i].NumericScale ?? 0); s++) scaled *= 10;
+						for (int s = 0; s < scales[i]; s++) scaled *= 10;
 						int[] bits = decimal.GetBits(decimal.Truncate(scaled));
 						w.Write((byte)17);
 						w.Write((byte)(scaled < 0 ? 0 : 1));

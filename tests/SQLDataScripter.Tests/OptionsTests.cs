@@ -49,8 +49,7 @@ public class OptionsTests
 				Ui.Find(d, "commentsText").Text = "dropped";
 				Ui.Click(d, "cancelButton");
 			});
-			ToolBar bar = Ui.Get<ToolBar>(form, "toolBar1");
-			Ui.Invoke(form, "toolBar1_ButtonClick", bar, new ToolBarButtonClickEventArgs(bar.Buttons[8]));
+			Ui.Toolbar(form, 8);
 			Assert.Equal("kept", Opt(form, "Comments"));
 			Assert.Equal(true, Opt(form, "DropTables"));
 			form.Close();

@@ -33,11 +33,6 @@ public class ScriptTests
 	static void Demo() => Ui.When(demo => Ui.Click(demo, "okButton"));
 	static TreeView Tree(Form form) => Ui.Get<TreeView>(form, "databaseTree");
 	static void Check(Form dialog, string name, bool value) => ((CheckBox)Ui.Find(dialog, name)).Checked = value;
-	static void Toolbar(SqlDataScripter form, int button)
-	{
-		ToolBar bar = Ui.Get<ToolBar>(form, "toolBar1");
-		Ui.Invoke(form, "toolBar1_ButtonClick", bar, new ToolBarButtonClickEventArgs(bar.Buttons[button]));
-	}
 
 	// Fills in the Save dialog with a new file's name and returns it.
 	static string SaveAs(Form dialog)
@@ -132,7 +127,7 @@ public class ScriptTests
 		string script = Build(null, form =>
 		{
 			Ui.When(save => { Demo(); file = SaveAs(save); });
-			Toolbar(form, 4);
+			Ui.Toolbar(form, 4);
 		});
 		Assert.Equal("", script);
 		Assert.Contains("insert into [dbo].[items]", File.ReadAllText(file));
@@ -148,8 +143,8 @@ public class ScriptTests
 			Ui.Menu(form, "menuItem3");
 			saved = Ui.Get<RichTextBox>(form, "richTextBox1").Text;
 			Ui.When(save => file = SaveAs(save));
-			Toolbar(form, 3);
-			Toolbar(form, 6);
+			Ui.Toolbar(form, 3);
+			Ui.Toolbar(form, 6);
 		});
 		Assert.Contains("insert into [dbo].[items]", saved);
 		Assert.Equal(saved, File.ReadAllText(file));

@@ -44,6 +44,13 @@ static class Ui
 	public static void Menu(Form f, string name) => Get<MenuItem>(f, name).PerformClick();
 	public static void Invoke(object o, string method, params object[] args) => o.GetType().GetMethod(method, All).Invoke(o, args);
 
+	// Clicks a toolbar button the way the toolbar calls its handler.
+	public static void Toolbar(Form form, int button)
+	{
+		ToolBar bar = Get<ToolBar>(form, "toolBar1");
+		Invoke(form, "toolBar1_ButtonClick", bar, new ToolBarButtonClickEventArgs(bar.Buttons[button]));
+	}
+
 	public static RegistryKey Licence() => Registry.LocalMachine.CreateSubKey("Software\\WelmeNia\\SQLDataScripter");
 
 	// The trial marker that the product's setup writes.
