@@ -1,6 +1,7 @@
 // Stand-in for Microsoft SQL-DMO (SQL Distributed Management Objects), a COM library that
 // cannot be had here. Only the members that SQLDataScripter calls. The catalog is read once per
 // Connect through a SqlConnection to the named server (the SQL Server stand-in in stubs/SqlServer).
+// MariaDB's national character set (utf8mb3) stands for SQL Server's nchar, nvarchar and ntext.
 using System;
 using System.Collections;
 using System.Data.SqlClient;
@@ -71,7 +72,7 @@ namespace SQLDMO
 			while (r.Read())
 				_databases.Add(new Database(this, r.GetString(0), _databases.Count + 1));
 			r.Close();
-			r = new SqlCommand("select c.table_schema, c.table_name, c.column_name, c.data_type, c.column_type, c.is_nullable, c.extra " +
+			r = new SqlCommand("select c.table_schema, c.table_name, c.column_name, concat(if(c.character_set_name = 'utf8mb3', 'n', ''), c.data_type), c.column_type, c.is_nullable, c.extra " +
 				"from information_schema.columns c join information_schema.tables t on t.table_schema = c.table_schema and t.table_name = c.table_name " +
 				"where t.table_type = 'BASE TABLE' order by c.table_schema, c.table_name, c.ordinal_position", _cn).ExecuteReader();
 			Table table = null;

@@ -73,8 +73,8 @@ public class ScriptTests
 		Assert.StartsWith("/********** Script Created By: Test Customer on " + DateTime.Today.ToShortDateString() + " *********/\n" +
 			"exec sp_msforeachtable 'ALTER TABLE ? NOCHECK CONSTRAINT ALL'\rGO\r\rexec sp_msforeachtable 'ALTER TABLE ? DISABLE TRIGGER ALL'\rGO\r\rSET NOCOUNT ON\r\r", script);
 		Assert.Contains("use [scripter_test]\rgo\r\rset identity_insert [dbo].[items] on\rgo\r\r-- Building Inserts for items\r\r" +
-			"insert into [dbo].[items] ([id], [name], [price], [added], [data]) values(1, 'O''Brien', 12.50, '" + new DateTime(2026, 12, 10) + "', 0x0AFF)\rgo\r" +
-			"insert into [dbo].[items] ([id], [name], [price], [added], [data]) values(2, NULL, NULL, NULL, NULL)\rgo\r" +
+			"insert into [dbo].[items] ([id], [name], [price], [added], [data], [title]) values(1, 'O''Brien', 12.50, '2026-12-10T10:05:03.250', 0x0AFF, N'Zoë')\rgo\r" +
+			"insert into [dbo].[items] ([id], [name], [price], [added], [data], [title]) values(2, NULL, NULL, NULL, NULL, NULL)\rgo\r" +
 			"set identity_insert [dbo].[items] off\rgo\r\r", script);
 		Assert.Contains("--No data in empty\r\r", script);
 		Assert.Equal(100, Regex.Matches(script, "insert into \\[dbo\\]\\.\\[many\\]").Count);
@@ -95,8 +95,8 @@ public class ScriptTests
 			Check(dialog, "replaceCommaCB", true);
 		});
 		Assert.Contains("DROP DATABASE [scripter_test]\r\nGO\r\n\r\nCREATE DATABASE [scripter_test]\r\nGO\r\n", script);
-		Assert.Contains("DROP TABLE [dbo].[items]\r\nGO\r\n\r\nCREATE TABLE [dbo].[items] (\r\n\t[id] int(11) IDENTITY (1, 1) NOT NULL,\r\n", script);
-		Assert.Contains("\n\nTRUNCATE TABLE [dbo].[items]\nGO\nuse [scripter_test]", script);
+		Assert.Contains("use [scripter_test]\rgo\r\rDROP TABLE [dbo].[items]\r\nGO\r\n\r\nCREATE TABLE [dbo].[items] (\r\n\t[id] int(11) IDENTITY (1, 1) NOT NULL,\r\n", script);
+		Assert.Contains("\n\nTRUNCATE TABLE [dbo].[items]\nGO\nset identity_insert [dbo].[items] on", script);
 		Assert.Contains("values(1, 'O''Brien', 12.50, ", script);
 	}
 
@@ -117,7 +117,7 @@ public class ScriptTests
 		Assert.DoesNotContain("identity_insert", script);
 		Assert.DoesNotContain("CONSTRAINT", script);
 		Assert.Contains("\n\nDELETE FROM [dbo].[items]\nGO\n-- Building Inserts for items\r\r" +
-			"insert into [dbo].[items] ([name], [price], [added], [data]) values('O''Brien', 12.50, '" + new DateTime(2026, 12, 10, 10, 5, 3) + "', 0x0AFF)\rgo\r", script);
+			"insert into [dbo].[items] ([name], [price], [added], [data], [title]) values('O''Brien', 12.50, '2026-12-10 10:05:03', 0x0AFF, N'Zoë')\rgo\r", script);
 	}
 
 	[Fact]

@@ -99,8 +99,8 @@ static class Ui
 	{
 		if (made) return;
 		Sql("drop database if exists scripter_test; create database scripter_test; " +
-			"create table scripter_test.items (id int auto_increment primary key, name varchar(20), price decimal(10,2), added datetime, data varbinary(8)); " +
-			"insert into scripter_test.items (name, price, added, data) values ('O''Brien', 12.5, '2026-12-10 10:05:03', 0x0AFF), (NULL, NULL, NULL, NULL); " +
+			"create table scripter_test.items (id int auto_increment primary key, name varchar(20), price decimal(10,2), added datetime(3), data varbinary(8), title nvarchar(20)); " +
+			"insert into scripter_test.items (name, price, added, data, title) values ('O''Brien', 12.5, '2026-12-10 10:05:03.250', 0x0AFF, 'Zoë'), (NULL, NULL, NULL, NULL, NULL); " +
 			"create table scripter_test.many (n int); insert into scripter_test.many select seq from scripter_test.seq_1_to_101; " +
 			"create table scripter_test.empty (n int); drop database if exists scripter_none; create database scripter_none");
 		made = true;

@@ -81,7 +81,7 @@ namespace SQLDataScripter
 				_removeConstraints = true;
 				_removeTriggers = true;
 				_replaceDecimal = false;
-				_dateFormat = 101;
+				_dateFormat = 126;
 			}
 			public int DateFormat
 			{
@@ -775,8 +775,8 @@ namespace SQLDataScripter
 				case "float":netType = typeof(decimal);break;
 				case "real":netType = typeof(decimal);break;
 				case "char":netType = typeof(string);break;
-				case "datetime":netType = typeof(DateTime);break;
-				case "smalldatetime":netType = typeof(DateTime);break;
+				case "datetime":netType = typeof(string);break;
+				case "smalldatetime":netType = typeof(string);break;
 				case "text":netType = typeof(string);break;
 				case "nvarchar":netType = typeof(string);break;
 				case "nchar":netType = typeof(string);break;
@@ -805,6 +805,7 @@ namespace SQLDataScripter
 				if(col.Datatype.ToUpper() != "TIMESTAMP")
 				{
 					column = new DataColumn(col.Name,GetSystemType(col.Datatype));
+					column.ExtendedProperties["Datatype"] = col.Datatype.ToUpper();
 					dt.Columns.Add(column);
 				}
 			}
@@ -836,6 +837,10 @@ namespace SQLDataScripter
 			}
 
 			StringBuilder sb = new StringBuilder();
+			/*Add a use statement for the proper database*/
+			if(_opts.ScriptUses == true)
+				sb.Append("use [" + database.Name + "]" + "\r" + "go" + "\r" + "\r");
+
 			if(_opts.DropTables == true)
 				sb.Append( table.Script(SQLDMO.SQLDMO_SCRIPT_TYPE.SQLDMOScript_Drop,null,null,0));
 
@@ -858,10 +863,6 @@ namespace SQLDataScripter
 			
 			DataTable dt = BuildDataTable(table);
 
-			/*Add a use statement for the proper database*/
-			if(_opts.ScriptUses == true)
-				sb.Append("use [" + database.Name + "]" + "\r" + "go" + "\r" + "\r");
-				
 			if(identInsert == true)
 			{
 				sb.Append("set identity_insert [" + table.Owner + "].[" + table.Name + "] on"
@@ -948,7 +949,12 @@ namespace SQLDataScripter
 						if(row[column] == DBNull.Value)
 							sb.Append("NULL");
 						else
+						{
+							/*nchar, nvarchar and ntext literals need the N prefix to keep their characters*/
+							if(column.ExtendedProperties["Datatype"].ToString().StartsWith("N"))
+								sb.Append("N");
 							sb.Append("'" + row[column].ToString().Replace("'","''").Trim() + "'");
+						}
 						break;
 						case "System.DateTime":
 						if(row[column] == DBNull.Value)
