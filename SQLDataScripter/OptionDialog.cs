@@ -223,7 +223,7 @@ namespace SQLDataScripter
 		public string Comments
 		{
 			get { return this.commentsText.Text; }
-			set { this.commentsText.Text = value.ToString(); }
+			set { this.commentsText.Text = value; }
 		}
 
 		public bool IdentInsert

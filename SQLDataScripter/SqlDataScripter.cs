@@ -650,19 +650,19 @@ namespace SQLDataScripter
 				cn = _conBox.Connection;
 				if(this.GetDatabases())
 				{
-					toolBar1.Buttons[0].Enabled = false;
-					toolBar1.Buttons[1].Enabled = true;
-					toolBar1.Buttons[4].Enabled = true;
-					toolBar1.Buttons[5].Enabled = true;
+					ConnectButton.Enabled = false;
+					DisconnectButton.Enabled = true;
+					buildToFileButton.Enabled = true;
+					buildButton.Enabled = true;
 
-					((MenuItem)menuBar.MenuItems[0]).MenuItems[0].Enabled = false;
-					((MenuItem)menuBar.MenuItems[0]).MenuItems[1].Enabled = true;
-					((MenuItem)menuBar.MenuItems[0]).MenuItems[2].Enabled = true;
-					((MenuItem)menuBar.MenuItems[0]).MenuItems[4].Enabled = true;
+					menuItem2.Enabled = false;
+					menuItem3.Enabled = true;
+					menuItem4.Enabled = true;
+					menuItem8.Enabled = true;
 
-					statusBar1.Panels[0].Text = cn.DataSource;
+					leftStatusPanel.Text = cn.DataSource;
 					statusBar1.ShowPanels = true;
-					statusBar1.Panels[1].Text = cn.WorkstationId;
+					midPanel.Text = cn.WorkstationId;
 					StatusBarPanel panel = new StatusBarPanel();
 					panel.AutoSize = StatusBarPanelAutoSize.Contents;
 
@@ -701,8 +701,8 @@ namespace SQLDataScripter
 					}
 					if(server != null && client != null)
 					{
-						statusBar1.Panels[0].Icon = server;
-						statusBar1.Panels[1].Icon = client;
+						leftStatusPanel.Icon = server;
+						midPanel.Icon = client;
 					}
 				}
 			}
@@ -1161,14 +1161,14 @@ namespace SQLDataScripter
 				cn.Close();
 			databaseTree.Nodes.Clear();
 			statusBar1.ShowPanels = false;
-			toolBar1.Buttons[0].Enabled = true;
-			toolBar1.Buttons[1].Enabled = false;
-			toolBar1.Buttons[4].Enabled = false;
-			toolBar1.Buttons[5].Enabled = false;
-			((MenuItem)menuBar.MenuItems[0]).MenuItems[0].Enabled = true;
-			((MenuItem)menuBar.MenuItems[0]).MenuItems[1].Enabled = false;
-			((MenuItem)menuBar.MenuItems[0]).MenuItems[2].Enabled = false;
-			((MenuItem)menuBar.MenuItems[0]).MenuItems[4].Enabled = false;
+			ConnectButton.Enabled = true;
+			DisconnectButton.Enabled = false;
+			buildToFileButton.Enabled = false;
+			buildButton.Enabled = false;
+			menuItem2.Enabled = true;
+			menuItem3.Enabled = false;
+			menuItem4.Enabled = false;
+			menuItem8.Enabled = false;
 
 		}
 
