@@ -23,7 +23,7 @@ public class OptionsTests
 	}
 
 	[Fact]
-	public void J9_OkCarriesEveryOptionAndCancelDropsTheChanges()
+	public void OkCarriesEveryOptionAndCancelDropsTheChanges()
 	{
 		bool[] shown = null;
 		Ui.Run(() =>
@@ -58,7 +58,7 @@ public class OptionsTests
 	}
 
 	[Fact]
-	public void J9_DialogRulesForMaxRowsDdlDependenciesDateStyleAndTheTrial()
+	public void DialogRulesForMaxRowsDdlDependenciesDateStyleAndTheTrial()
 	{
 		Ui.Run(() =>
 		{
@@ -101,7 +101,7 @@ public class OptionsTests
 	}
 
 	[Fact]
-	public void J10_OptionsAreWrittenOnCloseAndReadAtTheNextStart()
+	public void OptionsAreWrittenOnCloseAndReadAtTheNextStart()
 	{
 		object[] read = null;
 		Ui.Run(() =>
@@ -123,7 +123,7 @@ public class OptionsTests
 	}
 
 	[Fact]
-	public void J12_HelpOpensTheHelpFileInTheViewer()
+	public void HelpOpensTheHelpFileInTheViewer()
 	{
 		string recorder = Path.Combine(Path.GetTempPath(), "help-viewer"), record = recorder + ".txt";
 		File.Delete(record);
@@ -144,7 +144,7 @@ public class OptionsTests
 	}
 
 	[Fact]
-	public void J14_CutCopyAndPasteInTheScriptWindow()
+	public void CutCopyAndPasteInTheScriptWindow()
 	{
 		Ui.Run(() =>
 		{
@@ -167,7 +167,7 @@ public class OptionsTests
 	}
 
 	[Fact]
-	public void J15_ExitClosesTheProgramAndSavesTheOptions()
+	public void ExitClosesTheProgramAndSavesTheOptions()
 	{
 		SqlDataScripter form = null;
 		object comments = null;

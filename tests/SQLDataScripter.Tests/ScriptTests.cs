@@ -47,7 +47,7 @@ public class ScriptTests
 	static Control[] Descendants(Control c) => c.Controls.Cast<Control>().SelectMany(d => new[] { d }.Concat(Descendants(d))).ToArray();
 
 	[Fact]
-	public void J4_CheckingADatabaseChecksItsTablesAndAnEmptyOneCannotBeChecked()
+	public void CheckingADatabaseChecksItsTablesAndAnEmptyOneCannotBeChecked()
 	{
 		Ui.Data();
 		Ui.Run(() =>
@@ -67,7 +67,7 @@ public class ScriptTests
 	}
 
 	[Fact]
-	public void J5_BuildScriptWritesTheInsertsOfTheCheckedTables()
+	public void BuildScriptWritesTheInsertsOfTheCheckedTables()
 	{
 		string script = Build();
 		Assert.StartsWith("/********** Script Created By: Test Customer on " + DateTime.Today.ToShortDateString() + " *********/\n" +
@@ -82,7 +82,7 @@ public class ScriptTests
 	}
 
 	[Fact]
-	public void J5_OptionsAddTableAndDatabaseDdlTruncateAndReplaceTheDecimalComma()
+	public void OptionsAddTableAndDatabaseDdlTruncateAndReplaceTheDecimalComma()
 	{
 		string script = Build(dialog =>
 		{
@@ -101,7 +101,7 @@ public class ScriptTests
 	}
 
 	[Fact]
-	public void J5_OptionsDropUseAndIdentityAndAddDeleteCommentsAndTheDateStyle()
+	public void OptionsDropUseAndIdentityAndAddDeleteCommentsAndTheDateStyle()
 	{
 		string script = Build(dialog =>
 		{
@@ -121,7 +121,7 @@ public class ScriptTests
 	}
 
 	[Fact]
-	public void J6_BuildScriptToFileWritesTheScript()
+	public void BuildScriptToFileWritesTheScript()
 	{
 		string file = null;
 		string script = Build(null, form =>
@@ -134,7 +134,7 @@ public class ScriptTests
 	}
 
 	[Fact]
-	public void J7_SaveAsWritesTheScriptWindowAndJ8_ClearEmptiesIt()
+	public void SaveAsWritesTheScriptWindowAndClearEmptiesIt()
 	{
 		string file = null, saved = null;
 		string script = Build(null, form =>
@@ -152,7 +152,7 @@ public class ScriptTests
 	}
 
 	[Fact]
-	public void J11_DisconnectClearsTheTreeAndResetsMenusAndButtons()
+	public void DisconnectClearsTheTreeAndResetsMenusAndButtons()
 	{
 		Ui.Data();
 		Ui.Run(() =>
@@ -163,8 +163,8 @@ public class ScriptTests
 			Assert.True(Ui.Get<MenuItem>(form, "menuItem2").Enabled);
 			Assert.False(Ui.Get<MenuItem>(form, "menuItem3").Enabled);
 			Assert.False(Ui.Get<MenuItem>(form, "menuItem8").Enabled);
-			Assert.True(Ui.Get<ToolBar>(form, "toolBar1").Buttons[0].Enabled);
-			Assert.False(Ui.Get<ToolBar>(form, "toolBar1").Buttons[5].Enabled);
+			Assert.True(Ui.Get<ToolBarButton>(form, "ConnectButton").Enabled);
+			Assert.False(Ui.Get<ToolBarButton>(form, "buildButton").Enabled);
 			Ui.When(d => Ui.Login(d));
 			Ui.Menu(form, "menuItem2");
 			Assert.NotEmpty(Tree(form).Nodes);

@@ -10,7 +10,7 @@ using Xunit;
 public class StartTests
 {
 	[Fact]
-	public void J1_TrialIsMadeFromTheSetupMarkerAndBadKeysAreRefused()
+	public void TrialIsMadeFromTheSetupMarkerAndBadKeysAreRefused()
 	{
 		Ui.Run(() =>
 		{
@@ -33,7 +33,7 @@ public class StartTests
 	}
 
 	[Fact]
-	public void J2_RefusalLeadsToRegisterWhichStoresTheKeyAndStartsAgain()
+	public void RefusalLeadsToRegisterWhichStoresTheKeyAndStartsAgain()
 	{
 		string title = null;
 		Ui.Run(() =>
@@ -55,7 +55,7 @@ public class StartTests
 	}
 
 	[Fact]
-	public void J3_ConnectFillsTheTreeAndTheStatusBar()
+	public void ConnectFillsTheTreeAndTheStatusBar()
 	{
 		Ui.Data();
 		Ui.Run(() =>
@@ -75,7 +75,7 @@ public class StartTests
 	}
 
 	[Fact]
-	public void J3_AFailedLoginIsReportedAndTheTreeStaysEmpty()
+	public void AFailedLoginIsReportedAndTheTreeStaysEmpty()
 	{
 		string message = null;
 		Ui.Run(() =>
@@ -99,7 +99,7 @@ public class StartTests
 	}
 
 	[Fact]
-	public void J13_AboutShowsTheLicensee()
+	public void AboutShowsTheLicensee()
 	{
 		string text = null;
 		Ui.Run(() =>
