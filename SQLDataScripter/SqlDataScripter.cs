@@ -956,12 +956,6 @@ namespace SQLDataScripter
 							sb.Append("'" + row[column].ToString().Replace("'","''").Trim() + "'");
 						}
 						break;
-						case "System.DateTime":
-						if(row[column] == DBNull.Value)
-							sb.Append("NULL");
-						else
-							sb.Append("'" + row[column].ToString() + "'");
-						break;
 						case "System.Int16":
 						if(row[column] == DBNull.Value)
 							sb.Append("NULL");
